@@ -35,7 +35,7 @@ public static class Program
             }
             else if (words.Length > 0)
             {
-                Play();
+                Play(words[0] == "open");
             }
         }
         while ((line = Console.ReadLine()) != null);
@@ -55,7 +55,8 @@ public static class Program
                 case "open":
                     Engine.Unload(false);
                     scene = new CustomSelectionScene();
-                    loading = Loading();
+                    // Start hides the panels before the player sees a frame.
+                    loading = "loading: hidden";
                     return true;
                 case "pick":
                     CustomActivity.ChosenFile = string.Join(" ", words, 1, words.Length - 1);
@@ -140,16 +141,22 @@ public static class Program
 
     /// <summary>
     /// Plays a frame, then frames until no coroutine waits, telling each change of the loading
-    /// panel on the way, then prints the screen.
+    /// panel on the way, then prints the screen. A scene just built is first seen after Start.
     /// </summary>
-    private static void Play()
+    private static void Play(bool opened)
     {
-        Watch(0);
-        int frames = 1;
-        while (Engine.PlayFrame())
+        if (!opened)
         {
+            Watch(0);
+        }
+        int frames = 1;
+        bool waiting;
+        do
+        {
+            waiting = Engine.PlayFrame();
             Watch(frames++);
         }
+        while (waiting);
 
         if (scene.Canvas == null)
         {
@@ -186,11 +193,12 @@ public static class Program
 
     private static void Watch(int frames)
     {
-        if (scene.Canvas != null && Loading() != loading)
+        string now = scene.Canvas == null ? loading : Loading();
+        if (now != loading)
         {
-            loading = Loading();
-            Console.WriteLine("  after {0:0.00} s, {1}", frames * Engine.Step, loading);
+            Console.WriteLine("  after {0:0.00} s, {1}", frames * Engine.Step, now);
         }
+        loading = now;
     }
 
     private static string Loading()
