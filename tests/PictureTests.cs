@@ -16,12 +16,12 @@ public class PictureTests : SceneTest
         Assert.Equal("Start Game", this.Text("SELECTED/btn_start/Text"));
         Assert.Equal("Easy (3x3)", this.Text("SELECTED/LevelComboBox/ComboBoxLevel/InputField/Text"));
         Assert.Equal("Loading...", this.Text("LoadingPanel/Panel/Header/Text"));
-        Assert.False(this.Shown("LoadingPanel"));
-        Assert.False(this.Shown("SettingsPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("SettingsPanel"));
         Assert.True(GameObject.Find("MusicAudio").GetComponent<AudioSource>().isPlaying);
         Assert.True(AdmobManager.Instance.BannerView.Shown);
         Assert.False(this.CanStart);
-        Assert.False(this.Shown("SELECTED/btn_rotate"));
+        Assert.False(this.scene.Shown("SELECTED/btn_rotate"));
     }
 
     [Fact]
@@ -42,8 +42,8 @@ public class PictureTests : SceneTest
         AssertColour(Blue, shown, 1023, 512);
         AssertColour(Green, Load(this.LastPicture), 512, 512);
         Assert.True(this.CanStart);
-        Assert.True(this.Shown("SELECTED/btn_rotate"));
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.True(this.scene.Shown("SELECTED/btn_rotate"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
     }
 
     [Fact]
@@ -58,8 +58,8 @@ public class PictureTests : SceneTest
         AssertColour(Red, this.Preview.texture, 10, 1013);
         AssertColour(Blue, this.Preview.texture, 1013, 10);
         Assert.True(this.CanStart);
-        Assert.True(this.Shown("SELECTED/btn_rotate"));
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.True(this.scene.Shown("SELECTED/btn_rotate"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
     }
 
     [Fact]
@@ -71,11 +71,11 @@ public class PictureTests : SceneTest
         Seconds(1);
 
         Assert.Equal("The image must be bigger than 1024x1024...", this.Text("LoadingPanel/Panel/Content/txt_loading_text"));
-        Assert.True(this.Shown("LoadingPanel"));
+        Assert.True(this.scene.Shown("LoadingPanel"));
         Frames();
         Assert.Same(this.scene.NoImage, this.Preview);
         Assert.False(this.CanStart);
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
         Assert.False(File.Exists(this.LastPicture));
 
         this.Pick(this.RedCornerPicture());
@@ -84,7 +84,7 @@ public class PictureTests : SceneTest
         Frames();
         AssertColour(Red, this.Preview.texture, 10, 1013);
         Assert.True(this.CanStart);
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
     }
 
     [Fact]
@@ -93,18 +93,18 @@ public class PictureTests : SceneTest
         this.Open();
         this.scene.Canvas.transform.Find("LoadingPanel").gameObject.SetActive(true);
         this.Pick(null);
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
         Assert.Same(this.scene.NoImage, this.Preview);
 
         this.Pick(Path.Combine(this.folder, "missing.jpg"));
         Assert.Contains("missing.jpg", this.Text("LoadingPanel/Panel/Content/txt_loading_text"));
         Seconds(2.9f);
-        Assert.True(this.Shown("LoadingPanel"));
+        Assert.True(this.scene.Shown("LoadingPanel"));
         Seconds(0.2f);
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
 
         this.scene.Screen.OnImageSelectedError(string.Empty);
-        Assert.False(this.Shown("LoadingPanel"));
+        Assert.False(this.scene.Shown("LoadingPanel"));
     }
 
     [Fact]

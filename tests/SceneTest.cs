@@ -119,11 +119,6 @@ public abstract class SceneTest : IDisposable
         return this.scene.Find<Text>(path).text;
     }
 
-    protected bool Shown(string path)
-    {
-        return this.scene.Canvas.transform.Find(path).gameObject.activeSelf;
-    }
-
     protected bool CanStart
     {
         get { return this.scene.Find<Button>("SELECTED/btn_start").interactable; }

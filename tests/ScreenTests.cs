@@ -58,16 +58,16 @@ public class ScreenTests : SceneTest
         this.Open();
         Input.ReleaseKey(KeyCode.Menu);
         Frames();
-        Assert.True(this.Shown("SettingsPanel"));
+        Assert.True(this.scene.Shown("SettingsPanel"));
         Input.ReleaseKey(KeyCode.Menu);
         Frames();
-        Assert.False(this.Shown("SettingsPanel"));
+        Assert.False(this.scene.Shown("SettingsPanel"));
 
         Input.ReleaseKey(KeyCode.Menu);
         Frames();
         Input.ReleaseKey(KeyCode.Escape);
         Frames();
-        Assert.False(this.Shown("SettingsPanel"));
+        Assert.False(this.scene.Shown("SettingsPanel"));
         Assert.Equal(-1, Engine.LoadedScene);
 
         Input.ReleaseKey(KeyCode.Escape);
@@ -95,7 +95,7 @@ public class ScreenTests : SceneTest
         Engine.PlayFrame();
         Assert.Equal("Images personnalisées", this.Text("CommonHeader/Title"));
 
-        Assert.False(this.Shown("SettingsPanel"));
+        Assert.False(this.scene.Shown("SettingsPanel"));
         Assert.Equal(1, told);
         Assert.False(music.isPlaying);
         Application.persistentDataPath = this.folder;
@@ -134,14 +134,14 @@ public class ScreenTests : SceneTest
         LanguageComboBox box = this.scene.Find<LanguageComboBox>(LanguageBox);
 
         box.ShowPanel();
-        Assert.True(this.Shown(LanguageBox + "/ItemsPanel"));
-        Assert.False(this.Shown(Content + "tgl_music"));
+        Assert.True(this.scene.Shown(LanguageBox + "/ItemsPanel"));
+        Assert.False(this.scene.Shown(Content + "tgl_music"));
         box.ShowPanel();
-        Assert.False(this.Shown(LanguageBox + "/ItemsPanel"));
+        Assert.False(this.scene.Shown(LanguageBox + "/ItemsPanel"));
 
         box.ShowPanel();
         box.OnSelect(1);
-        Assert.False(this.Shown(LanguageBox + "/ItemsPanel"));
+        Assert.False(this.scene.Shown(LanguageBox + "/ItemsPanel"));
         Assert.Equal("Spanish", this.Text(LanguageBox + "/InputField/Text"));
         Assert.Equal("lang_es", this.scene.Find<Image>(LanguageBox + "/InputField/Image").sprite.name);
         Assert.Equal(SystemLanguage.English, I18NManager.Instance.CurrentLanguage);

@@ -60,6 +60,14 @@ public class CustomSelectionScene
     }
 
     /// <summary>
+    /// Whether the object at path under Canvas is set active.
+    /// </summary>
+    public bool Shown(string path)
+    {
+        return this.Canvas.transform.Find(path).gameObject.activeSelf;
+    }
+
+    /// <summary>
     /// The object at path under Canvas, made with its missing parents when it is not there yet.
     /// </summary>
     private GameObject Make(string path)

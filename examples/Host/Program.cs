@@ -70,7 +70,7 @@ public static class Program
                     return true;
                 case "rotate":
                     // A hidden or disabled button takes no click.
-                    if (scene.Canvas.transform.Find("SELECTED/btn_rotate").gameObject.activeSelf)
+                    if (scene.Shown("SELECTED/btn_rotate"))
                     {
                         scene.Screen.RotateImage();
                     }
@@ -171,13 +171,13 @@ public static class Program
             Text("SELECTED/btn_select/Text"), Text("SELECTED/LevelComboBox/ComboBoxLevel/InputField/Text"));
         Console.WriteLine(loading = Loading());
         Console.WriteLine("start enabled: {0} | rotate shown: {1} | preview: {2}", scene.Find<Button>("SELECTED/btn_start").interactable,
-            scene.Canvas.transform.Find("SELECTED/btn_rotate").gameObject.activeSelf,
+            scene.Shown("SELECTED/btn_rotate"),
             preview == scene.NoImage ? "placeholder" : gallery > 0 ? "gallery " + gallery : preview.texture.width + "x" + preview.texture.height);
-        if (scene.Canvas.transform.Find("SettingsPanel").gameObject.activeSelf)
+        if (scene.Shown("SettingsPanel"))
         {
             Console.WriteLine("settings: {0} | music {1}, sound effects {2}, numbers {3} | {4} {5} ({6}), list {7}", Text(settings + "Header/Text"),
                 On("tgl_music"), On("tgl_sound_effects"), On("tgl_numbers"), Text(settings + "Content/txt_language_text"), Text(box + "InputField/Text"),
-                scene.Find<Image>(box + "InputField/Image").sprite.name, scene.Canvas.transform.Find(box + "ItemsPanel").gameObject.activeSelf ? "open" : "closed");
+                scene.Find<Image>(box + "InputField/Image").sprite.name, scene.Shown(box + "ItemsPanel") ? "open" : "closed");
         }
         else
         {
@@ -203,8 +203,7 @@ public static class Program
 
     private static string Loading()
     {
-        GameObject panel = scene.Canvas.transform.Find("LoadingPanel").gameObject;
-        return panel.activeSelf ? "loading: " + Text("LoadingPanel/Panel/Content/txt_loading_text") : "loading: hidden";
+        return scene.Shown("LoadingPanel") ? "loading: " + Text("LoadingPanel/Panel/Content/txt_loading_text") : "loading: hidden";
     }
 
     private static string Text(string path)
