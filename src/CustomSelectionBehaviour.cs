@@ -45,7 +45,7 @@ public class CustomSelectionBehaviour : MonoBehaviour
         settings = SettingsManager.Instance;
         // The handler only enqueues. The texts are refreshed on the next frame, so the handler
         // does not depend on which thread raised the event.
-        i18n.OnLanguageChanged += (s, e) => ExecuteOnMainThread.Enqueue(() => InitializeLanguageStrings());
+        i18n.OnLanguageChanged += this.OnLanguageChanged;
         InitializeGUI();
         InitializeLanguageStrings();
         HideAllPanels();
@@ -72,6 +72,19 @@ public class CustomSelectionBehaviour : MonoBehaviour
         {
             AdmobManager.Instance.LoadBanner();
         }
+    }
+
+    /// <summary>
+    /// The manager outlives the scene, so the handler is removed with the screen.
+    /// </summary>
+    void OnDestroy()
+    {
+        this.i18n.OnLanguageChanged -= this.OnLanguageChanged;
+    }
+
+    private void OnLanguageChanged(object sender, System.EventArgs e)
+    {
+        ExecuteOnMainThread.Enqueue(() => InitializeLanguageStrings());
     }
 
     void Update()
@@ -180,9 +193,6 @@ public class CustomSelectionBehaviour : MonoBehaviour
         this.CanStartGame(false);
         // This yield lets the panel draw before the synchronous file read.
         yield return null;
-        // Start is enabled before the image has been read. A file of 2 bytes or fewer leaves the
-        // placeholder sprite with Start still enabled.
-        this.CanStartGame(true);
 
         string strPath = string.Format("{0}/{1}", Application.persistentDataPath, LAST_CUSTOM_IMAGE);
         FileInfo fi = new FileInfo(strPath);
@@ -213,12 +223,13 @@ public class CustomSelectionBehaviour : MonoBehaviour
             // to exactly that size.
             Rect rect = new Rect(0, 0, 1024, 1024);
             this.imgSelected.sprite = Sprite.Create(this.texture, rect, new Vector2(0, 0));
+            this.CanStartGame(true);
 
             yield return null;
-            fs.Close();
-            fs.Dispose();
-            fs = null;
         }
+        fs.Close();
+        fs.Dispose();
+        fs = null;
 
         this.pnlLoading.SetActive(false);
     }
@@ -234,7 +245,7 @@ public class CustomSelectionBehaviour : MonoBehaviour
         FileInfo fi = new FileInfo(customPath);
         FileStream fs = fi.OpenRead();
 
-        // When the file is 2 bytes or fewer, Start stays disabled and the stream is not disposed.
+        // When the file is 2 bytes or fewer, Start stays disabled.
         if (fs.Length > 2)
         {
             // Read the bytes from the image.
@@ -323,11 +334,9 @@ public class CustomSelectionBehaviour : MonoBehaviour
                     this.CanStartGame(false);
                 }
             }
-
-			fs.Dispose();
-			fs = null;
-
         }
+        fs.Dispose();
+        fs = null;
 
         this.pnlLoading.SetActive(false);
     }
@@ -390,14 +399,16 @@ public class CustomSelectionBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Copies the sprite of gallery item `index` into the selected preview. Start and Rotate are
-    /// left unchanged.
+    /// Copies the sprite of gallery item `index` into the selected preview. Start is enabled, and
+    /// Rotate hidden, since it turns only the custom picture.
     /// </summary>
     public void SelectedChange(int index)
     {
         string path = string.Format("PAGE1/level_1_{0}/img_level", index);
         Image imgSelected = this.gameObject.transform.FindChild(path).gameObject.GetComponent<Image>();
         this.imgSelected.sprite = imgSelected.sprite;
+        this.btnStartGame.interactable = true;
+        this.btnRotate.SetActive(false);
     }
 
     public void StartCustomGame()

@@ -13,7 +13,7 @@ public class LanguageComboBox : MonoBehaviour
 	private SystemLanguage selected;
 
 	/// <summary>
-	/// These objects are hidden whenever the list opens, typically controls that it overlaps.
+	/// These objects are hidden while the list is open, typically controls that it overlaps.
 	/// </summary>
 	public List<GameObject> HideObjects;
 
@@ -81,7 +81,7 @@ public class LanguageComboBox : MonoBehaviour
 	{
 		foreach (GameObject go in this.HideObjects)
 		{
-			go.SetActive(false);
+			go.SetActive(this.itemsPanel.activeSelf);
 		}
 
 		if (this.itemsPanel.activeSelf)
@@ -112,6 +112,10 @@ public class LanguageComboBox : MonoBehaviour
         }
 
         this.Selected = inputLang;
+        foreach (GameObject go in this.HideObjects)
+        {
+            go.SetActive(true);
+        }
         this.itemsPanel.SetActive(false);
 	}
 }

@@ -43,8 +43,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A game object leaves the scene with its children and components; anything else is only
-        /// marked as destroyed.
+        /// A game object leaves the scene with its children and components, each behaviour told
+        /// through OnDestroy; anything else is only marked as destroyed.
         /// </summary>
         public static void Destroy(Object obj)
         {
@@ -60,6 +60,7 @@ namespace UnityEngine
             {
                 each.destroyed = true;
                 each.components.ForEach(c => c.destroyed = true);
+                each.components.OfType<MonoBehaviour>().ToList().ForEach(b => b.Call("OnDestroy"));
             }
         }
 

@@ -138,10 +138,12 @@ public class ScreenTests : SceneTest
         Assert.False(this.scene.Shown(Content + "tgl_music"));
         box.ShowPanel();
         Assert.False(this.scene.Shown(LanguageBox + "/ItemsPanel"));
+        Assert.True(this.scene.Shown(Content + "tgl_music"));
 
         box.ShowPanel();
         box.OnSelect(1);
         Assert.False(this.scene.Shown(LanguageBox + "/ItemsPanel"));
+        Assert.True(this.scene.Shown(Content + "tgl_numbers"));
         Assert.Equal("Spanish", this.Text(LanguageBox + "/InputField/Text"));
         Assert.Equal("lang_es", this.scene.Find<Image>(LanguageBox + "/InputField/Image").sprite.name);
         Assert.Equal(SystemLanguage.English, I18NManager.Instance.CurrentLanguage);
