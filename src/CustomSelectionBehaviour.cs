@@ -405,8 +405,8 @@ public class CustomSelectionBehaviour : MonoBehaviour
     public void SelectedChange(int index)
     {
         string path = string.Format("PAGE1/level_1_{0}/img_level", index);
-        Image imgSelected = this.gameObject.transform.FindChild(path).gameObject.GetComponent<Image>();
-        this.imgSelected.sprite = imgSelected.sprite;
+        Image imgLevel = this.gameObject.transform.FindChild(path).gameObject.GetComponent<Image>();
+        this.imgSelected.sprite = imgLevel.sprite;
         this.btnStartGame.interactable = true;
         this.btnRotate.SetActive(false);
     }
