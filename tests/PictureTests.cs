@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Opening the screen and preparing its picture: jobs 1 to 5.
+/// Opening the screen and preparing its picture.
 /// </summary>
 public class PictureTests : SceneTest
 {

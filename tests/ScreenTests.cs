@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The level, the start, the keys, the settings, the translations and the piece drag: jobs 6 to 12.
+/// The level, the start, the keys, the settings, the translations and the piece drag.
 /// </summary>
 public class ScreenTests : SceneTest
 {
